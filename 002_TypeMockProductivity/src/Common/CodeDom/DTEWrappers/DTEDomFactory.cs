@@ -1,0 +1,23 @@
+using EnvDTE80;
+using TypeMock.Productivity.Common.Interfaces.CodeDom;
+using TypeMock.Productivity.Intellifake.Interfaces.CodeDom;
+
+namespace TypeMock.Productivity.Common.CodeDom.DTEWrappers
+{
+    public class DTEDomFactory
+    {
+        public static IAttribute CreateAttribute(CodeAttribute2 attribute)
+        {
+            return new AttributeWrapper(attribute);
+        }
+
+        /// <summary>
+        /// Fully qualified because the Intellifake CodeDom namespace in scope also declares an
+        /// IMethod.
+        /// </summary>
+        public static TypeMock.Productivity.Common.Interfaces.CodeDom.IMethod CreateMethod(CodeFunction2 method)
+        {
+            return new MethodWrapper(method);
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using ICSharpCode.NRefactory.Ast;
+using TypeMock.Productivity.Common.ExtensionMethods.SharpDevelop;
+using TypeMock.Productivity.Common.Interfaces.CodeDom;
+using TypeMock.Productivity.Common.Model;
+
+namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers
+{
+    public abstract class InvocationExpressionWrapperBase : IInvocationExpression
+    {
+        private readonly InvocationCodeString invocationCodeString;
+        private readonly Expression invocationExpression;
+        private readonly LocationDistance distanceFromBeginningOfFileToMethodBody;
+
+        public CodeFile CodeFile { get; private set; }
+        public string ExpressionCode { get; private set; }
+        protected abstract List<Expression> GetCallArguments();
+
+        protected InvocationExpressionWrapperBase(string expressionCode, CodeLocation caretLocation, Expression invocationExpression, LocationDistance distanceFromBeginningOfFileToMethodBody, CodeFile codeFile)
+        {
+            CodeFile = codeFile;
+            ExpressionCode = expressionCode;
+            this.invocationExpression = invocationExpression;
+            this.distanceFromBeginningOfFileToMethodBody = distanceFromBeginningOfFileToMethodBody;
+            invocationCodeString = new InvocationCodeString(expressionCode, caretLocation.ToSharpDevelopLocation());
+        }
+
+        /// <summary>
+        /// The caret is inside an argument list when the parenthesis depth in the expression text
+        /// is above zero.
+        /// </summary>
+        public bool IsInMethodArguments
+        {
+            get
+            {
+                int depth = invocationCodeString.GetParanthesisDepth();
+                return depth > 0;
+            }
+        }
+
+        /// <summary>
+        /// Starts from the invocation's position within the containing method, shifts it by the
+        /// method body's offset from the file start, then by the offset from the invocation start
+        /// to its first parenthesis.
+        /// </summary>
+        public CodeLocation BeginningOfArgumentList
+        {
+            get
+            {
+                var locationInContainingMethod = invocationExpression.StartLocation.ToCodeLocation();
+                var containingMethodsLocationCalculator = new LocationDistanceCalculator(locationInContainingMethod);
+
+                var distanceFromBeginningOfInvocationToParanthesis = MethodInvocationExpressionParser.DistanceToFirstParenthesis(ExpressionCode);
+                var locationOfParanthesis = containingMethodsLocationCalculator.AddDistance(distanceFromBeginningOfFileToMethodBody);
+                var locationOfParanthesisCalculator = new LocationDistanceCalculator(locationOfParanthesis);
+
+                return locationOfParanthesisCalculator.AddDistance(distanceFromBeginningOfInvocationToParanthesis);
+            }
+
+        }
+
+        public CodeLocation LocationInContainingMethod
+        {
+            get
+            {
+                return invocationExpression.StartLocation.ToCodeLocation();
+            }
+        }
+
+        public int IndexOfCurrentArgument
+        {
+            get
+            {
+                return invocationCodeString.GetArgumentIndex();
+            }
+        }
+
+        /// <summary>
+        /// Lazy; each enumeration calls GetCallArguments again and creates new wrappers, with
+        /// zero-based indexes.
+        /// </summary>
+        public IEnumerable<IArgument> GetArguments()
+        {
+            var arguments = GetCallArguments();
+            int argumentIndex = 0;
+
+            while (argumentIndex < arguments.Count)
+            {
+                var argumentExpression = arguments[argumentIndex];
+                yield return new SharpDevelopArgumentWrapper(this, argumentExpression, argumentIndex);
+
+                argumentIndex++;
+            }
+        }
+
+        public bool DoesCurrentArgumentHaveText()
+        {
+            // Uses the first opening parenthesis, so a nested call in an earlier argument shifts
+            // what is seen as the argument list.
+            var substringFromParanthesis = ExpressionCode.Substring(ExpressionCode.IndexOf('(') + 1);
+            if (substringFromParanthesis.EndsWith(";"))
+            {
+                // A trailing semicolon is removed before the closing parenthesis so both can be
+                // stripped, as in "Foo(a, b);".
+                substringFromParanthesis = substringFromParanthesis.Remove(substringFromParanthesis.Length-1);
+            }
+
+            if (substringFromParanthesis.EndsWith(")"))
+            {
+                substringFromParanthesis = substringFromParanthesis.Remove(substringFromParanthesis.Length - 1);
+            }
+
+            // A plain comma split, so commas inside nested calls or strings count as separators;
+            // "Foo(a, )" gives "a" and an empty last argument.
+            string[] arguments = substringFromParanthesis.Split(',');
+            string currentArgument = arguments[IndexOfCurrentArgument].Trim();
+            return !string.IsNullOrEmpty(currentArgument);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using VSLangProj;
+
+namespace TypeMock.Productivity.Common.ExtensionMethods.DTE {
+	public static class ReferenceExtesnsions {
+		/// <summary>
+		/// A reference counts as valid only when it has a non-empty name.
+		/// </summary>
+		public static bool IsValid(this Reference reference) {
+			return !string.IsNullOrEmpty(reference.Name);
+		}
+	}
+}

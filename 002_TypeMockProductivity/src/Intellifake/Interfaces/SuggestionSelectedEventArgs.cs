@@ -1,0 +1,17 @@
+using System;
+using Typemock.Productivity.Contracts.Intellitest.Interfaces;
+
+namespace TypeMock.Productivity.Intellifake.Interfaces {
+	/// <summary>
+	/// Carries the suggestion the user picked from the list.
+	/// </summary>
+	public class SuggestionSelectedEventArgs : EventArgs {
+		public SuggestionSelectedEventArgs(ISuggestionInfo selectedSuggsetion) {
+			SelectedSuggsetion = selectedSuggsetion;
+		}
+
+		public ISuggestionInfo SelectedSuggsetion {
+			get; private set;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using TypeMock.Productivity.Common.Interfaces;
+
+namespace TypeMock.Productivity.Intellifake.Model {
+   /// <summary>
+   /// Subclasses fill insertStarategies; the indexer throws KeyNotFoundException for a location
+   /// with no registered inserter.
+   /// </summary>
+   public abstract class CodeGeneratorBase {
+      protected readonly Dictionary<InsertLocation, ICodeInserter> insertStarategies = new Dictionary<InsertLocation, ICodeInserter>();
+
+      public ICodeInserter this[InsertLocation insertLocation] {
+         get { return insertStarategies[insertLocation]; }
+      }
+   }
+}
