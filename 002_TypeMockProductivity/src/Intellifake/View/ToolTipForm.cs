@@ -49,7 +49,7 @@ namespace TypeMock.Productivity.Intellifake.View
             if (!Visible)
             {
                 // Shown without activation so the tooltip never takes focus from the editor.
-                UnmanagedWrapper.ShowWindow(Handle, (int)WindowStates.SW_SHOWNOACTIVATE);
+                UnmanagedWrapper.ShowWindow(Handle, (int)ShowWindowCommand.SW_SHOWNOACTIVATE);
             }
             // Focus goes back to the window captured above.
             UnmanagedWrapper.SetFocus(parentWindowHandle);
