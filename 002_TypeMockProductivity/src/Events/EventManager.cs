@@ -69,13 +69,14 @@ namespace TypeMock.Productivity.Events
     }
 
     /// <summary>
-    /// Only unsubscribes; the watcher itself is not disposed here.
+    /// Unsubscribes, then disposes the watcher so the editor panes are released.
     /// </summary>
     public void Dispose()
     {
       caretWatcher.CaretChanged -= OnCaretChanged;
       caretWatcher.EscapeClicked -= OnEscapeWasCalled;
       caretWatcher.MouseScrolled -= OnMouseScrolled;
+      caretWatcher.Dispose();
     }
   }
 }
