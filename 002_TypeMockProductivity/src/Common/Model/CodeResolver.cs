@@ -4,7 +4,6 @@ using System.Linq;
 using Typemock.Productivity.Contracts.Common;
 using TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers.TypeWrappers;
 using TypeMock.Productivity.Intellifake.Model;
-using TypeMock.Productivity.Intellifake.Tools;
 using TypeMock.Productivity.Logging;
 using TypeMock.Productivity.Common.Interfaces;
 using TypeMock.Productivity.Common.Interfaces.CodeDom;

@@ -1,6 +1,7 @@
 using ICSharpCode.SharpDevelop.Dom;
 using TypeMock.Productivity.Common.Interfaces.CodeDom;
 using TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers.TypeWrappers;
+using IParameter = ICSharpCode.SharpDevelop.Dom.IParameter;
 
 namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers {
    internal class TypeFactory {

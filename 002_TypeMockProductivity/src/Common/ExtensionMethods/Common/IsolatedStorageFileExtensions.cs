@@ -8,6 +8,8 @@ namespace TypeMock.Productivity.Common.ExtensionMethods.Common {
       /// </summary>
       public static string GetPath(this IsolatedStorageFile isolatedStorageFile) {
          var rootField = typeof (IsolatedStorageFile).GetField("m_RootDir", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+         if (rootField == null) // Mono keeps the store's folder as a DirectoryInfo
+            return ((System.IO.DirectoryInfo)typeof (IsolatedStorageFile).GetField("directory", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(isolatedStorageFile)).FullName;
          var dirPath = (string)rootField.GetValue(isolatedStorageFile);
          return dirPath;
       }
