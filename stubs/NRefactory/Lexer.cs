@@ -84,7 +84,8 @@ namespace ICSharpCode.NRefactory.Parser.CSharp
                 case SyntaxKind.OpenParenToken: return Tokens.OpenParenthesis;
                 case SyntaxKind.CloseParenToken: return Tokens.CloseParenthesis;
             }
-            return token.Value != null && !SyntaxFacts.IsKeywordKind(token.Kind()) ? Tokens.Literal : 1000 + (int)token.Kind();
+            return SyntaxFacts.GetLiteralExpression(token.Kind()) != SyntaxKind.None && !SyntaxFacts.IsKeywordKind(token.Kind())
+                ? Tokens.Literal : 1000 + (int)token.Kind();
         }
 
         public void Dispose()

@@ -156,7 +156,7 @@ namespace ICSharpCode.NRefactory
                     break;
                 case NameSyntax name:
                     typeReference = new TypeReference(GetName(name));
-                    var generic = name.GetLastToken().Parent as GenericNameSyntax;
+                    var generic = GetRightmostName(name) as GenericNameSyntax;
                     if (generic != null)
                         typeReference.GenericTypes.AddRange(generic.TypeArgumentList.Arguments.Select(ConvertType));
                     break;
@@ -171,15 +171,14 @@ namespace ICSharpCode.NRefactory
 
         private static string GetName(NameSyntax name)
         {
-            switch (name)
-            {
-                case QualifiedNameSyntax qualified:
-                    return GetName(qualified.Left) + "." + qualified.Right.Identifier.ValueText;
-                case AliasQualifiedNameSyntax aliasQualified:
-                    return aliasQualified.Name.Identifier.ValueText;
-                default:
-                    return ((SimpleNameSyntax)name).Identifier.ValueText;
-            }
+            var qualified = name as QualifiedNameSyntax;
+            string right = GetRightmostName(name).Identifier.ValueText;
+            return qualified == null ? right : GetName(qualified.Left) + "." + right;
+        }
+
+        private static SimpleNameSyntax GetRightmostName(NameSyntax name)
+        {
+            return (name as QualifiedNameSyntax)?.Right ?? (name as AliasQualifiedNameSyntax)?.Name ?? (SimpleNameSyntax)name;
         }
 
         /// <summary>
