@@ -155,8 +155,8 @@ namespace ICSharpCode.SharpDevelop.Dom
     }
 
     /// <summary>
-    /// Loads referenced assemblies once per file; with persistence on, each is read from a copy kept in
-    /// the cache folder under its name and write time.
+    /// Loads referenced assemblies once per file; with persistence on, each is read from a copy it keeps
+    /// in the cache folder.
     /// </summary>
     public class ProjectContentRegistry
     {
@@ -201,10 +201,9 @@ namespace ICSharpCode.SharpDevelop.Dom
         {
             if (cacheDirectory == null)
                 return fileName;
-            string copy = Path.Combine(cacheDirectory, string.Format("{0}.{1:x}{2}", Path.GetFileNameWithoutExtension(fileName),
-                File.GetLastWriteTimeUtc(fileName).Ticks ^ fileName.GetHashCode(), Path.GetExtension(fileName)));
-            if (!File.Exists(copy))
-                File.Copy(fileName, copy, true);
+            string copy = Path.Combine(cacheDirectory, string.Format("{0}.{1:x8}{2}", Path.GetFileNameWithoutExtension(fileName),
+                fileName.ToLowerInvariant().GetHashCode(), Path.GetExtension(fileName)));
+            File.Copy(fileName, copy, true);
             return copy;
         }
     }

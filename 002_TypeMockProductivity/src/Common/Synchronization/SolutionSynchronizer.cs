@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Threading;
+using Thread = System.Threading.Thread;
 using EnvDTE;
 using TypeMock.Productivity.Common.ExtensionMethods.Common;
 using TypeMock.Productivity.Common.ExtensionMethods.DTE;
