@@ -91,8 +91,13 @@ namespace ICSharpCode.SharpDevelop.Dom
         {
             lock (units)
             {
-                units[fileName] = (DefaultCompilationUnit)parserOutput;
-                compilation = null;
+                DefaultCompilationUnit old;
+                var unit = (DefaultCompilationUnit)parserOutput;
+                units.TryGetValue(fileName, out old);
+                units[fileName] = unit;
+                // The compilation keeps its loaded references; only the file's tree changes.
+                if (compilation != null)
+                    compilation = old != null ? compilation.ReplaceSyntaxTree(old.SyntaxTree, unit.SyntaxTree) : compilation.AddSyntaxTrees(unit.SyntaxTree);
             }
         }
 

@@ -5,9 +5,11 @@ using System.IO;
 using System.Linq;
 using Castle.DynamicProxy;
 using EnvDTE;
+using EnvDTE80;
 using ICSharpCode.SharpDevelop.Dom;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
+using TypeMock.Productivity.Common.CodeDom.DTEWrappers;
 using TypeMock.Productivity.Common.Interfaces.CodeDom;
 using Typemock.Productivity.Contracts.Common;
 using TypeMock.Productivity.Common.Model;
@@ -123,9 +125,9 @@ $
             Assert.True(parser.IsVariableFree("fakeLogger", file.Code, caret, synchronizer.ProjectContent));
         }
 
-        // Issue 4: the code model of a solution, as SynchronizationController starts it.
+        // Issue 4: the code model of the open solution, kept by the SynchronizationController that Connect starts.
         [Fact]
-        public void Loads_the_test_projects_and_reloads_a_rebuilt_reference()
+        public void Loads_the_test_projects_of_an_open_solution_and_reloads_a_rebuilt_reference()
         {
             string shop = Path.Combine(folder, "Shop.dll");
             Build(shop, Library);
@@ -133,26 +135,30 @@ $
             System.IO.File.WriteAllText(testsFile, Tests.Replace("$", "            service.Place(5, );"));
             Project library = FakeProject("Shop", new string[0], new string[0]);
             Project tests = FakeProject("Shop.Tests", new[] { Path.Combine(folder, "nunit.framework.dll"), shop }, new[] { testsFile });
+            bool isOpen = true;
+            _dispSolutionEvents_AfterClosingEventHandler afterClosing = null;
+            var solution = Fake<Solution>("IsOpen", (Func<object[], object>)(args => isOpen), "FileName", Path.Combine(folder, "Shop.sln"),
+                "Projects", Fake<Projects>("GetEnumerator", Enumerate(library, tests)));
+            var solutionEvents = Fake<SolutionEvents>("add_AfterClosing", (Func<object[], object>)(args => afterClosing = (_dispSolutionEvents_AfterClosingEventHandler)args[0]),
+                "remove_AfterClosing", null);
+            var dte = Fake<DTE2>("Solution", solution, "Events", Fake<Events2>("SolutionEvents", solutionEvents));
 
-            SolutionSynchronizer.InitializeSynchronization(Fake<Solution>("Projects", Fake<Projects>("GetEnumerator", Enumerate(library, tests))));
-
-            Assert.True(SolutionSynchronizer.FinishedLoadingCodeDOM);
-            Assert.False(SolutionSynchronizer.Mapper.Contains(library));
-            ProjectSynchronizer loaded = SolutionSynchronizer.Mapper[tests];
-            Assert.Equal(new[] { "ILogger" }, TypeNames("            service.Place(5, |);", loaded, testsFile));
-
-            Build(shop, Library.Replace("//more", "public void Place(int count, IClock clock) { }"));
-            string[] names = null;
-            for (int i = 0; i < 100 && (names == null || names.Length < 2); i++)
+            using (new SynchronizationController(dte))
             {
-                System.Threading.Thread.Sleep(100);
-                names = TypeNames("            service.Place(5, |);", loaded, testsFile);
-            }
-            Assert.Equal(new[] { "ILogger", "IClock" }, names);
+                Assert.True(Eventually(() => SolutionSynchronizer.FinishedLoadingCodeDOM));
+                Assert.False(SolutionSynchronizer.Mapper.Contains(library));
+                ProjectSynchronizer loaded = SolutionSynchronizer.Mapper[tests];
+                Assert.Equal(new[] { "ILogger" }, TypeNames("            service.Place(5, |);", loaded, testsFile));
 
-            SolutionSynchronizer.Reset();
-            Assert.False(SolutionSynchronizer.FinishedLoadingCodeDOM);
-            Assert.Null(SolutionSynchronizer.Mapper);
+                Build(shop, Library.Replace("//more", "public void Place(int count, IClock clock) { }"));
+                Assert.True(Eventually(() => TypeNames("            service.Place(5, |);", loaded, testsFile).Length == 2));
+                Assert.Equal(new[] { "ILogger", "IClock" }, TypeNames("            service.Place(5, |);", loaded, testsFile));
+
+                isOpen = false;
+                afterClosing();
+                Assert.False(SolutionSynchronizer.FinishedLoadingCodeDOM);
+                Assert.Null(SolutionSynchronizer.Mapper);
+            }
         }
 
         // The rules under them.
@@ -233,6 +239,20 @@ $
             IInvocationExpression call = Call(line);
             projectSynchronizer.UpdateCodeFile(new CodeFile(path, call.CodeFile.Code));
             return new CodeResolver().GetPossibleParameterTypesForCurrentArgument(call, new CodeDomExplorer(projectSynchronizer)).Select(type => type.Name).ToArray();
+        }
+
+        /// <summary>
+        /// Runs the window's messages (the controller's timer) until the condition holds, for at
+        /// most ten seconds.
+        /// </summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            return condition();
         }
 
         private static void Build(string path, string code)
