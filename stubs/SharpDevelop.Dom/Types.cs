@@ -23,13 +23,11 @@ namespace ICSharpCode.SharpDevelop.Dom
 
     public interface IParameter
     {
-        string Name { get; }
         IReturnType ReturnType { get; }
     }
 
     public interface IMethodOrProperty
     {
-        string Name { get; }
         IList<IParameter> Parameters { get; }
     }
 
@@ -219,12 +217,11 @@ namespace ICSharpCode.SharpDevelop.Dom
                 this.symbol = symbol;
             }
 
-            public string Name { get { return symbol.Name; } }
             public bool IsConstructor { get { return symbol.MethodKind == MethodKind.Constructor; } }
 
             public IList<IParameter> Parameters
             {
-                get { return symbol.Parameters.Select(p => (IParameter)new RoslynParameter(p.Name, dom.ToReturnType(p.Type))).ToList(); }
+                get { return symbol.Parameters.Select(p => (IParameter)new RoslynParameter(dom.ToReturnType(p.Type))).ToList(); }
             }
 
             public bool IsAccessible(IClass callingClass, bool isClassInInheritanceTree)
@@ -238,13 +235,11 @@ namespace ICSharpCode.SharpDevelop.Dom
 
         private class RoslynParameter : IParameter
         {
-            internal RoslynParameter(string name, IReturnType returnType)
+            internal RoslynParameter(IReturnType returnType)
             {
-                Name = name;
                 ReturnType = returnType;
             }
 
-            public string Name { get; private set; }
             public IReturnType ReturnType { get; private set; }
         }
     }
