@@ -15,7 +15,7 @@ devenv=$root/stubs/VisualStudio/bin/Debug
 
 for project in 002_TypeMockProductivity/TypeMock.Productivity.csproj \
 	001_IsolatorProductivitySuggestionPr/Isolator.Productivity.SuggestionProvider.csproj stubs/VisualStudio/devenv.csproj; do
-	dotnet build "$root/$project" -nologo -v q
+	dotnet build "$root/$project" -nologo -v q -clp:NoSummary
 done
 
 mkdir -p "$install/Extensions" "$devenv/Addins"
