@@ -76,11 +76,18 @@ namespace VisualStudioStandIn
         public void InsertAt(int offset, string text)
         {
             int caret = Pane.SelectionStart;
-            Pane.SelectionStart = offset;
-            Pane.SelectionLength = 0;
-            Pane.SelectedText = text;
-            Pane.SelectionStart = caret >= offset ? caret + text.Length : caret;
-            Pane.SelectionLength = 0;
+            Replace(offset, 0, text, caret >= offset ? caret + text.Length : caret);
+        }
+
+        /// <summary>
+        /// Replaces a range and puts the caret at the given offset. The whole text is set again: Mono's TextBox
+        /// lays out multi-line insertions through SelectedText wrongly.
+        /// </summary>
+        public void Replace(int offset, int length, string text, int caret)
+        {
+            Pane.Text = Pane.Text.Substring(0, offset) + text + Pane.Text.Substring(offset + length);
+            Pane.Select(caret, 0);
+            Pane.ScrollToCaret();
             Pane.Modified = true;
         }
 

@@ -131,7 +131,7 @@ namespace VisualStudioStandIn
             {
                 try
                 {
-                    var addin = XDocument.Load(file).Root.Element(ns + "Addin");
+                    var addin = XDocument.Parse(File.ReadAllText(file)).Root.Element(ns + "Addin");
                     string className = addin.Element(ns + "FullClassName").Value;
                     string behavior = addin.Element(ns + "LoadBehavior")?.Value;
                     if (behavior != null && (int.Parse(behavior) & 1) == 0) continue;

@@ -26,7 +26,7 @@ namespace VisualStudioStandIn
             kinds.Skip(1).Concat(new[] { typeof(IStandIn) }).ToArray(), new Forwarder(this)));
 
         public static object Out(object value) => value is Stand s ? s.Proxy : value;
-        public static object In(object value) => value is IStandIn p ? p.Target : value;
+        public static object In(object value) => value is IStandIn p ? p.Target : value == Type.Missing ? null : value;
 
         /// <summary>Automation calls run on the UI thread, as COM marshals them to Visual Studio's.</summary>
         public static Control UiThread;

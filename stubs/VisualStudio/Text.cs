@@ -77,8 +77,7 @@ namespace VisualStudioStandIn
         /// <summary>Replaces the selection with the text; the caret ends after it (vsInsertFlagsCollapseToEnd).</summary>
         public void Insert(string text, int flags)
         {
-            Pane.SelectedText = text;
-            Pane.Modified = true;
+            doc.Window.Replace(Pane.SelectionStart, Pane.SelectionLength, text, Pane.SelectionStart + text.Length);
         }
     }
 
