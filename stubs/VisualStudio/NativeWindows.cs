@@ -93,21 +93,21 @@ namespace VisualStudioStandIn
 		}
 
 		/// <summary>
-		/// A top-level form stays top-level, owned by the new parent's form, so it shows above it at its screen
-		/// location; any other control moves into the new parent.
+		/// Moves the control into the new parent, as a child window.
 		/// </summary>
 		static IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent)
 		{
 			Control child = Find(hWndChild), parent = Find(hWndNewParent);
 			Form form = child as Form;
-			if (form != null && form.TopLevel)
+			if (form != null && parent != null)
 			{
-				Form owner = parent == null ? null : parent.TopLevelControl as Form;
-				if (owner == form)
-					return IntPtr.Zero;
-				IntPtr previous = HandleOf(form.Owner);
-				form.Owner = owner;
-				return previous;
+				// As on Windows, a window with neither caption text nor control box gets no title bar.
+				if (!form.ControlBox && form.Text.Length == 0)
+					form.FormBorderStyle = FormBorderStyle.None;
+				// A child window: its location is in the new parent's client coordinates, and, unlike a
+				// WinForms child, it keeps its own font.
+				form.Font = form.Font;
+				form.TopLevel = false;
 			}
 			IntPtr oldParent = HandleOf(child.Parent);
 			child.Parent = parent;
