@@ -12,6 +12,13 @@ namespace Shop.Tests
             service.Place(1, );
         }
 
+        [Test]
+        public void ShipsAnOrder()
+        {
+            var service = new OrderService(null);
+            service.Ship();
+        }
+
         public void NotATest()
         {
             var service = new OrderService(null);
