@@ -23,6 +23,8 @@ namespace VisualStudioStandIn
             ScrollBars = ScrollBars.Both;
             Font = new Font(FontFamily.GenericMonospace, 10);
             Dock = DockStyle.Fill;
+            // No Mono TextBox context menu: its key tracker takes Alt (as in Alt+/) for a mnemonic and runs Undo.
+            ContextMenu = null;
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
