@@ -113,6 +113,7 @@ namespace VisualStudioStandIn
             Dte.Events.Windows.RaiseClosing(window.Win);
             documents.Remove(window);
             Controls.Remove(window);
+            NativeWindows.ReleaseAdopted(window);
             window.Dispose();
             if (ActiveDocWindow == window)
             {

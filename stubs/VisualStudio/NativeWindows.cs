@@ -115,6 +115,20 @@ namespace VisualStudioStandIn
 		}
 
 		/// <summary>
+		/// Windows destroys a closing window's child windows with it, but the .NET forms that SetParent moved there
+		/// live on (a new handle, top-level and hidden, when next used): they leave the closing window, not disposed.
+		/// </summary>
+		public static void ReleaseAdopted(Control closing)
+		{
+			foreach (Form form in Descendants(closing).OfType<Form>().ToList())
+			{
+				form.Hide();
+				form.Parent = null;
+				form.TopLevel = true;
+			}
+		}
+
+		/// <summary>
 		/// Showing without activation gives the focus back to the control that held it.
 		/// </summary>
 		static bool ShowWindow(IntPtr hWnd, int cmd)
