@@ -17,12 +17,13 @@ namespace TypeMock.Productivity.Tests
     public class IdeProbe : MarshalByRefObject
     {
         readonly StringWriter errors = new StringWriter();
+        TextWriter error;
 
         public override object InitializeLifetimeService() => null;
 
         public void Install(string installDir, string logDir)
         {
-            Console.SetError(TextWriter.Synchronized(errors));
+            Console.SetError(error = TextWriter.Synchronized(errors));
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\TypeMock\TypeMock.NET"))
             {
                 key.SetValue("installDir", installDir);
@@ -32,7 +33,8 @@ namespace TypeMock.Productivity.Tests
             Directory.CreateDirectory(logDir);
         }
 
-        public string Errors() { lock (errors) return errors.ToString(); }
+        /// <summary>What devenv wrote to its standard error (where it reports an add-in's failures).</summary>
+        public string Errors() { lock (error) return errors.ToString(); }
 
         static Form Main => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text.Contains("Microsoft Visual Studio"));
 
