@@ -11,14 +11,14 @@ namespace TypeMock.AddIn.Common
         internal static readonly Dictionary<string, CommandHandler> Handlers = new Dictionary<string, CommandHandler>();
 
         /// <summary>
-        /// Accepts the full or the short command name; null when no such command is recorded.
+        /// The shortcut of the command with that name; null when no such command is recorded.
         /// </summary>
         public static string GetCommandShortcut(string commandName)
         {
-            foreach (KeyValuePair<string, CommandHandler> pair in Handlers)
+            foreach (CommandHandler handler in Handlers.Values)
             {
-                if (pair.Key == commandName || pair.Value.Name == commandName)
-                    return pair.Value.Shortcut;
+                if (handler.Name == commandName)
+                    return handler.Shortcut;
             }
             return null;
         }
