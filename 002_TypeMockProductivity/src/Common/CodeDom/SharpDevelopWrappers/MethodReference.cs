@@ -33,8 +33,9 @@ namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers
                     if (argument.ArgumentType is TypeWrappers.UnknownType)
                         return true;
 
-                     // Assumes each argument index is below the parameter count; a larger index
-                     // throws.
+                     // An overload with no parameter at the argument's index cannot take the call.
+                     if (argument.ArgumentIndex >= Parameters.Count)
+                        return false;
                      Interfaces.CodeDom.IParameter correspondingParameter = Parameters[argument.ArgumentIndex];
                      return correspondingParameter.Type.Equals(argument.ArgumentType);
                  });
