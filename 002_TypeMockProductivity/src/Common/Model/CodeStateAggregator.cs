@@ -37,7 +37,7 @@ namespace TypeMock.Productivity.Common.Model
         {
             IMethod currentMethod = dteCodeState.CurrentMethod;
 
-            if (currentMethod.IsEmpty)
+            if (currentMethod == null || currentMethod.IsEmpty)
                 return new NullExpression();
 
             CodeLocation locationInMethod = currentMethod.GetLocationRelativeToMethodBody(dteCodeState.Location);

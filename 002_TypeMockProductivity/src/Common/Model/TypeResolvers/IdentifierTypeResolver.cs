@@ -24,6 +24,8 @@ namespace TypeMock.Productivity.Common.Model.TypeResolvers {
 				return new UnknownType();
 
 			var resolveResult = ResolveArgumentExpression(parseInfo, expression, codeFile, invocationExpression, argumentText);
+			if (resolveResult == null)
+				return new UnknownType();
 			// A name of "?" or "Void" counts as unresolved, as does a null type.
 			var unknownOrVoidType = resolveResult.ResolvedType == null ||
 				resolveResult.ResolvedType.Name == "Void" ||
@@ -58,9 +60,10 @@ namespace TypeMock.Productivity.Common.Model.TypeResolvers {
 		private IExtendedType FindLocalVariableType(CodeFile codeFile, string variableName,
 													IInvocationExpression invocationExpression,
 													 ParseInformation parseInfo) {
-			// Only a literal initializer is handled; any other initializer yields an unknown type.
+			// Only a literal initializer is handled; any other initializer, or no declaration found,
+			// yields an unknown type.
 			var localVariable = CodeDomExplorer.GetVariableDeclarationInMethod(variableName, resolver, codeFile.Code);
-			if (localVariable.Initializer is PrimitiveExpression) {
+			if (localVariable != null && localVariable.Initializer is PrimitiveExpression) {
 				var primitiveTypeResolver = new PrimitiveTypeResolver(localVariable.Initializer, resolver);
 				return primitiveTypeResolver.ResolveArgumentType(codeFile, invocationExpression, parseInfo);
 			}
