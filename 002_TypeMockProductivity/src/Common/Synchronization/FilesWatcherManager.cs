@@ -89,10 +89,17 @@ namespace TypeMock.Productivity.Common.Synchronization
 
 		internal void OnFileChanged(object sender, FileSystemEventArgs e)
 		{
-			// Copies the listener list so a listener may register or unregister during the
-			// callback without breaking the loop.
-			List<IAssemblyListener> listeners
-				= new List<IAssemblyListener>(assemblyListeners[e.FullPath]);
+			// Copies the listener list under the lock so a listener may register or unregister
+			// during the callback without breaking the loop; a path whose last listener has gone
+			// has no one to notify.
+			ICollection<IAssemblyListener> registered;
+			List<IAssemblyListener> listeners;
+			lock (registrationLock)
+			{
+				if (!assemblyListeners.TryGetValue(e.FullPath, out registered))
+					return;
+				listeners = new List<IAssemblyListener>(registered);
+			}
 			foreach (IAssemblyListener listener in listeners)
 			{
 				// One listener failing is logged and does not stop the others from being notified.
