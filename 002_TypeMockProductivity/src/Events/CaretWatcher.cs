@@ -84,8 +84,11 @@ namespace TypeMock.Productivity.Events
 			TextWindow textWindow = window.Object as TextWindow;
 			if(textWindow != null)
 			{
-				// Throws if the window was never recorded at creation.
-				IntPtr txtEditPaneHandle = windowHandles[textWindow.Parent];
+				// A pane subclassed at start-up was not recorded at creation, so it is found by
+				// caption as OnWindowCreated finds it.
+				IntPtr txtEditPaneHandle;
+				if (!windowHandles.TryGetValue(textWindow.Parent, out txtEditPaneHandle))
+					txtEditPaneHandle = GetVsTextEditPaneHandle(textWindow.Parent.Caption);
 				windowHandles.Remove(textWindow.Parent);
 				KeyboardMouseWatcher watcher = subclassedWindows[txtEditPaneHandle];
 				subclassedWindows.Remove(txtEditPaneHandle);
