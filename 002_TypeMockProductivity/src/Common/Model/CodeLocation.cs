@@ -37,14 +37,14 @@ namespace TypeMock.Productivity.Common.Model
         /// </summary>
         public int CalculateAbsoluteOffset(string code)
         {
-            // Lines are split only on Environment.NewLine; text with other line endings counts as
-            // one line.
-            var lines = code.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            // Lines are split on the line feed, so a "\r" before it stays in the line's length and
+            // both Windows and bare line-feed endings count in full.
+            var lines = code.Split('\n');
 
             var offset = lines.Take(Line - 1)
-                .Sum(line => line.Length + newLineSeparatorLength);
+                .Sum(line => line.Length + 1);
 
-            // With "\r\n" as newline, "ab\r\ncd" and (2, 2) give 2 + 2 + 1 = 5, the index of 'd'.
+            // "ab\r\ncd" and (2, 2) give 3 + 1 + 1 = 5, the index of 'd'.
             offset += Column - 1;
             return offset;
         }

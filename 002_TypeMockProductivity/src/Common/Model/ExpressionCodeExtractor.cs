@@ -10,9 +10,8 @@ namespace TypeMock.Productivity.Common.Model
     {
         public string Extract(CodeLocation startLocation, CodeLocation endLocation, string code)
         {
-            // Splits only on Environment.NewLine. A file with other line endings stays one long
-            // line, so any Line above 1 indexes past the array.
-            string[] lines = code.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            // Splits on both Windows and bare line-feed endings, whatever the platform's own.
+            string[] lines = code.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
 
             if (startLocation.Line == endLocation.Line)
             {

@@ -157,7 +157,7 @@ namespace TypeMock.Productivity.Common.Model
         private static bool IsEmptyOrCommented(string code)
         {
             // Blank lines are dropped; a body with no lines counts as empty.
-            string[] codeLines = code.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            string[] codeLines = code.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             return codeLines.All(line =>
                 {
                     string trimmedLine = line.Trim();
