@@ -70,7 +70,7 @@ namespace TypeMock.Productivity.Logging
             }
             string preText = String.Empty.PadRight(watches.Count * 2);
 
-            traceWriter.WriteLine(emptyIfNoImmediateWatch + String.Format(preText + text, formatArgs));
+            traceWriter.WriteLine("{0}", emptyIfNoImmediateWatch + String.Format(preText + text, formatArgs));
         }
 
         public static void WriteAndStartTimer(string text, params object[] formatArgs)
