@@ -18,7 +18,7 @@ namespace TypeMock.Productivity.Events
         public const Int32 VK_PRIOR = 0x21;    // PAGE UP key  
         public const Int32 VK_NEXT = 0x22;    // PAGE DOWN key  
         public const Int32 VK_CONTROL = 0x11;     // CTRL key  
-        public const Int32 VK_DELETE = 0x7F;    // DELETE key  
+        public const Int32 VK_DELETE = 0x2E;    // DELETE key  
         /// <summary>
         /// Bit 29 of a key message's lParam, set while ALT is held.
         /// </summary>

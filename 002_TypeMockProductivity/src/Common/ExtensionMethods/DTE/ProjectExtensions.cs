@@ -55,7 +55,11 @@ namespace TypeMock.Productivity.Common.ExtensionMethods.DTE
         {
             // Compares by UniqueName, not by object identity, because separate COM wrappers can
             // stand for the same project.
-            var activeProject = project.DTE.ActiveDocument.ProjectItem.ContainingProject;
+            // With no active document, or one outside any project, no project is active.
+            var activeDocument = project.DTE.ActiveDocument;
+            if (activeDocument == null || activeDocument.ProjectItem == null)
+                return false;
+            var activeProject = activeDocument.ProjectItem.ContainingProject;
             return project.UniqueName == activeProject.UniqueName;
         }
     }
