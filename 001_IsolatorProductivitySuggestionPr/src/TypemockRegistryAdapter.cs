@@ -14,7 +14,8 @@ namespace Isolator.Productivity.SuggestionProvider
         /// </summary>
         public static string GetInstalldir()
         {
-            return GetTypemockKey(false).GetValue(ISOLATOR_INSTALLDIR_REGKEY).ToString();
+            using (RegistryKey key = GetTypemockKey(false))
+                return key.GetValue(ISOLATOR_INSTALLDIR_REGKEY).ToString();
         }
 
         private static RegistryKey GetTypemockKey(bool writable)

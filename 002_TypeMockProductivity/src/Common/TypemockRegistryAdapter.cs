@@ -20,7 +20,8 @@ namespace TypeMock.Productivity.Common
 
         public static string GetInstalldir()
         {
-            return GetTypemockKey(false).GetValue(ISOLATOR_INSTALLDIR_REGKEY).ToString();
+            using (RegistryKey key = GetTypemockKey(false))
+                return key.GetValue(ISOLATOR_INSTALLDIR_REGKEY).ToString();
         }
 	}
 }
