@@ -73,16 +73,18 @@ namespace TypeMock.Productivity.Common.Synchronization
         /// </summary>
         public static string GetOrCreateCacheFolderPath()
         {
-            var isolatedStorageFile = IsolatedStorageFile.GetMachineStoreForAssembly();
-            var basePath = isolatedStorageFile.GetPath();
-            string cacheFolderPath = Path.Combine(basePath, CACHE_FOLDER_NAME);
-            if (!Directory.Exists(cacheFolderPath))
+            using (var isolatedStorageFile = IsolatedStorageFile.GetMachineStoreForAssembly())
             {
-                // CreateDirectory takes a path relative to the store root, while the existence
-                // check uses the absolute path.
-                isolatedStorageFile.CreateDirectory(CACHE_FOLDER_NAME);
+                var basePath = isolatedStorageFile.GetPath();
+                string cacheFolderPath = Path.Combine(basePath, CACHE_FOLDER_NAME);
+                if (!Directory.Exists(cacheFolderPath))
+                {
+                    // CreateDirectory takes a path relative to the store root, while the existence
+                    // check uses the absolute path.
+                    isolatedStorageFile.CreateDirectory(CACHE_FOLDER_NAME);
+                }
+                return cacheFolderPath;
             }
-            return cacheFolderPath;
         }
 
         public static void Reset()
