@@ -10,18 +10,18 @@ set -e
 sln=$(realpath "$1")
 root=$(cd "$(dirname "$0")" && pwd)
 install=$root/out/install
-addin=$root/002_TypeMockProductivity/bin/Debug
+addin=$root/TypeMock.Productivity/bin/Debug
 devenv=$root/stubs/VisualStudio/bin/Debug
 
-for project in 002_TypeMockProductivity/TypeMock.Productivity.csproj \
-	001_IsolatorProductivitySuggestionPr/Isolator.Productivity.SuggestionProvider.csproj stubs/VisualStudio/devenv.csproj; do
+for project in TypeMock.Productivity/TypeMock.Productivity.csproj \
+	Isolator.Productivity.SuggestionProvider/Isolator.Productivity.SuggestionProvider.csproj stubs/VisualStudio/devenv.csproj; do
 	dotnet build "$root/$project" -nologo -v q -clp:NoSummary
 done
 
 mkdir -p "$install/Extensions" "$devenv/Addins"
-cp "$root/001_IsolatorProductivitySuggestionPr/bin/Debug/Isolator.Productivity.SuggestionProvider.dll" "$install/Extensions/"
+cp "$root/Isolator.Productivity.SuggestionProvider/bin/Debug/Isolator.Productivity.SuggestionProvider.dll" "$install/Extensions/"
 cp "$addin"/*.dll "$devenv/Addins/"
-cp "$(find "$root/002_TypeMockProductivity" -name TypeMock.Productivity.AddIn | head -n 1)" "$devenv/Addins/"
+cp "$(find "$root/TypeMock.Productivity" -name TypeMock.Productivity.AddIn | head -n 1)" "$devenv/Addins/"
 
 # The registry write: a few lines of C# run by Mono, so the values land wherever Mono keeps Registry.LocalMachine
 # (MONO_REGISTRY_PATH, when set, points it at another folder for the write and for devenv alike).

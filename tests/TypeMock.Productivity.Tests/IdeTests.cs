@@ -215,11 +215,11 @@ namespace TypeMock.Productivity.Tests
             Directory.CreateDirectory(Path.Combine(install, "Extensions"));
             foreach (string file in Directory.GetFiles(Path.Combine(repo, "stubs/VisualStudio/bin/Debug")))
                 File.Copy(file, Path.Combine(devenv, Path.GetFileName(file)));
-            string addin = Path.Combine(repo, "002_TypeMockProductivity/bin/Debug");
+            string addin = Path.Combine(repo, "TypeMock.Productivity/bin/Debug");
             foreach (string file in Directory.GetFiles(addin, "*.dll").Concat(new[] { Path.Combine(addin, "TypeMock.Productivity.AddIn") }))
                 File.Copy(file, Path.Combine(addins, Path.GetFileName(file)));
             Run("ln", "-s ../libuser32.so " + Path.Combine(addins, "libuser32.so"));
-            File.Copy(Path.Combine(repo, "001_IsolatorProductivitySuggestionPr/bin/Debug/Isolator.Productivity.SuggestionProvider.dll"),
+            File.Copy(Path.Combine(repo, "Isolator.Productivity.SuggestionProvider/bin/Debug/Isolator.Productivity.SuggestionProvider.dll"),
                       Path.Combine(install, "Extensions", "Isolator.Productivity.SuggestionProvider.dll"));
             string shop = Path.Combine(layout, "shop");
             Copy(Path.Combine(repo, "tests/TypeMock.Productivity.Tests/Sample"), shop);
