@@ -21,7 +21,7 @@ using Reference = VSLangProj.Reference;
 namespace TypeMock.Productivity.Tests
 {
     /// <summary>
-    /// The solution's code model (jobs 2 and 3): the call at the caret, the parameter types that fit
+    /// The solution's code model: the call at the caret, the parameter types that fit
     /// the argument there, and the synchronization that keeps the model of the test projects.
     /// </summary>
     public class CodeModelTests : IDisposable
@@ -82,7 +82,7 @@ $
             synchronizer.Dispose();
         }
 
-        // Issue 3: the call around the caret (|) in a test method, as CodeStateAggregator hands it over.
+        // The call around the caret (|) in a test method, as CodeStateAggregator hands it over.
         [Fact]
         public void Finds_the_call_and_the_argument_at_the_caret()
         {
@@ -125,7 +125,7 @@ $
             Assert.True(parser.IsVariableFree("fakeLogger", file.Code, caret, synchronizer.ProjectContent));
         }
 
-        // Issue 4: the code model of the open solution, kept by the SynchronizationController that Connect starts.
+        // The code model of the open solution, kept by the SynchronizationController that Connect starts.
         [Fact]
         public void Loads_the_test_projects_of_an_open_solution_and_reloads_a_rebuilt_reference()
         {

@@ -64,7 +64,7 @@ namespace TypeMock.Productivity.Tests
             ide.Close();
             Assert.True(ui.Join(TimeSpan.FromSeconds(20)), "devenv closes");
             Assert.DoesNotContain("failed", ide.Errors());
-            // Job 7: with VSLogLevel set, the trace lands in VSLogDir.
+            // Tracing: with VSLogLevel set, the trace lands in VSLogDir.
             string log = Directory.GetFiles(Path.Combine(root, "logs"), "Typhoon-*.log").Single();
             Assert.Contains("Synchronizing project Shop.Tests", File.ReadAllText(log));
         }

@@ -8,7 +8,7 @@ using Xunit;
 namespace TypeMock.Productivity.Tests
 {
     /// <summary>
-    /// Job 7's trace as Connect sets it up: TMTrace writing through a FileTracer into VSLogDir.
+    /// The trace as Connect sets it up: TMTrace writing through a FileTracer into VSLogDir.
     /// </summary>
     public class TraceTests
     {
