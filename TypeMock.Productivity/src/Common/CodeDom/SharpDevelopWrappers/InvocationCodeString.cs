@@ -20,8 +20,8 @@ namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers {
 		/// <summary>
 		/// Counts the open parentheses before the caret; tokens at or after the caret are ignored.
 		/// </summary>
-		public int GetParanthesisDepth() {
-			var counter = new ParethesisDepthCounter();
+		public int GetParenthesisDepth() {
+			var counter = new ParenthesisDepthCounter();
 
 			foreach (var token in GetTokens()) {
 				if (token.Location >= locationInExpression)
@@ -49,14 +49,14 @@ namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers {
 		/// </summary>
 		public int GetArgumentIndex() {
 			var commas = 0;
-			var parethesisCounter = new ParethesisDepthCounter();
+			var parenthesisCounter = new ParenthesisDepthCounter();
 			
 			foreach (var token in GetTokens()) {
 				if (token.EndLocation > locationInExpression)
 					break;
 
-				parethesisCounter.UpdateDepth(token);
-				bool isCommaInCurrentExpression = (parethesisCounter.Depth == 1);
+				parenthesisCounter.UpdateDepth(token);
+				bool isCommaInCurrentExpression = (parenthesisCounter.Depth == 1);
 				if (isCommaInCurrentExpression && token.Kind == Tokens.Comma)
 					commas++;
 			}

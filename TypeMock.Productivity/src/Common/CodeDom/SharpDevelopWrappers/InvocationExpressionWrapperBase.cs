@@ -33,8 +33,7 @@ namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers
         {
             get
             {
-                int depth = invocationCodeString.GetParanthesisDepth();
-                return depth > 0;
+                return invocationCodeString.GetParenthesisDepth() > 0;
             }
         }
 
@@ -50,11 +49,11 @@ namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers
                 var locationInContainingMethod = invocationExpression.StartLocation.ToCodeLocation();
                 var containingMethodsLocationCalculator = new LocationDistanceCalculator(locationInContainingMethod);
 
-                var distanceFromBeginningOfInvocationToParanthesis = MethodInvocationExpressionParser.DistanceToFirstParenthesis(ExpressionCode);
-                var locationOfParanthesis = containingMethodsLocationCalculator.AddDistance(distanceFromBeginningOfFileToMethodBody);
-                var locationOfParanthesisCalculator = new LocationDistanceCalculator(locationOfParanthesis);
+                var distanceFromBeginningOfInvocationToParenthesis = MethodInvocationExpressionParser.DistanceToFirstParenthesis(ExpressionCode);
+                var invocationLocationInFile = containingMethodsLocationCalculator.AddDistance(distanceFromBeginningOfFileToMethodBody);
+                var invocationLocationInFileCalculator = new LocationDistanceCalculator(invocationLocationInFile);
 
-                return locationOfParanthesisCalculator.AddDistance(distanceFromBeginningOfInvocationToParanthesis);
+                return invocationLocationInFileCalculator.AddDistance(distanceFromBeginningOfInvocationToParenthesis);
             }
 
         }
@@ -95,24 +94,24 @@ namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers
 
         public bool DoesCurrentArgumentHaveText()
         {
-            // Uses the first opening parenthesis, so a nested call in an earlier argument shifts
-            // what is seen as the argument list.
-            var substringFromParanthesis = ExpressionCode.Substring(ExpressionCode.IndexOf('(') + 1);
-            if (substringFromParanthesis.EndsWith(";"))
+            // Uses the first opening parenthesis, so a call in the invoked target, as in
+            // "a.B().C(x)", shifts what is seen as the argument list.
+            var substringFromParenthesis = ExpressionCode.Substring(ExpressionCode.IndexOf('(') + 1);
+            if (substringFromParenthesis.EndsWith(";"))
             {
                 // A trailing semicolon is removed before the closing parenthesis so both can be
                 // stripped, as in "Foo(a, b);".
-                substringFromParanthesis = substringFromParanthesis.Remove(substringFromParanthesis.Length-1);
+                substringFromParenthesis = substringFromParenthesis.Remove(substringFromParenthesis.Length-1);
             }
 
-            if (substringFromParanthesis.EndsWith(")"))
+            if (substringFromParenthesis.EndsWith(")"))
             {
-                substringFromParanthesis = substringFromParanthesis.Remove(substringFromParanthesis.Length - 1);
+                substringFromParenthesis = substringFromParenthesis.Remove(substringFromParenthesis.Length - 1);
             }
 
             // A plain comma split, so commas inside nested calls or strings count as separators;
             // "Foo(a, )" gives "a" and an empty last argument.
-            string[] arguments = substringFromParanthesis.Split(',');
+            string[] arguments = substringFromParenthesis.Split(',');
             string currentArgument = arguments[IndexOfCurrentArgument].Trim();
             return !string.IsNullOrEmpty(currentArgument);
         }

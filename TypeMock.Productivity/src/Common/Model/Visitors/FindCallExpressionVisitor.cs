@@ -55,13 +55,11 @@ namespace TypeMock.Productivity.Common.Model.Visitors
                 return false;
             }
 
-            bool avoidPartialConstructExprCode = callExpression.StartLocation <= location &&
-                                                 location < callExpression.EndLocation;
-
-            bool isCurrentCallExpression = avoidPartialConstructExprCode;
+            bool isCurrentCallExpression = callExpression.StartLocation <= location &&
+                                           location < callExpression.EndLocation;
             // A call with unbalanced parentheses is still being typed and is taken even if the
             // caret is past its parsed end.
-            if(!IsExpressionEndingWithParathesis(callExpression))
+            if(!IsExpressionEndingWithParenthesis(callExpression))
             {
                 innerExpression = callExpression;
             }
@@ -87,14 +85,14 @@ namespace TypeMock.Productivity.Common.Model.Visitors
         /// <summary>
         /// Depth 0 means the parentheses up to the caret are balanced.
         /// </summary>
-        private bool IsExpressionEndingWithParathesis(INode invocationExpression)
+        private bool IsExpressionEndingWithParenthesis(INode invocationExpression)
         {
             var beginLocation = invocationExpression.StartLocation.ToCodeLocation();
             var endLocation = invocationExpression.EndLocation.ToCodeLocation();
             var expressionCode = codeExtractor.Extract(beginLocation,
                 endLocation, code);
             var invocationCodeString = new InvocationCodeString(expressionCode, location);
-            return invocationCodeString.GetParanthesisDepth() == 0;
+            return invocationCodeString.GetParenthesisDepth() == 0;
         }
 
     }

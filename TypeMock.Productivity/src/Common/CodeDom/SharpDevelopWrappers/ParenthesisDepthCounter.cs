@@ -6,9 +6,9 @@ namespace TypeMock.Productivity.Common.CodeDom.SharpDevelopWrappers {
    /// Tracks nesting of round parentheses as tokens are fed in order; each token must be passed
    /// exactly once or the count drifts.
    /// </summary>
-   public class ParethesisDepthCounter {
+   public class ParenthesisDepthCounter {
 
-      public ParethesisDepthCounter() {
+      public ParenthesisDepthCounter() {
          Depth = 0;
       }
 
