@@ -37,9 +37,9 @@ namespace TypeMock.Productivity.Common.CodeDom.DTEWrappers
                 TextPoint startPoint = method.GetStartPoint(vsCMPart.vsCMPartBody);
                 TextPoint endPoint = method.GetEndPoint(vsCMPart.vsCMPartBody);
 
-                EditPoint originalMethodWithMethodBodyEditPoint = startPoint.CreateEditPoint();
+                EditPoint bodyStartEditPoint = startPoint.CreateEditPoint();
 
-                return originalMethodWithMethodBodyEditPoint.GetText(endPoint);
+                return bodyStartEditPoint.GetText(endPoint);
             }
         }
 
@@ -56,8 +56,8 @@ namespace TypeMock.Productivity.Common.CodeDom.DTEWrappers
                 {
                     // A cast failure when the parent is not a class is caught and gives an empty
                     // namespace.
-                    var cc = (CodeClass2)method.Parent;
-                    return cc.Namespace == null ? String.Empty : cc.Namespace.FullName;
+                    var codeClass = (CodeClass2)method.Parent;
+                    return codeClass.Namespace == null ? String.Empty : codeClass.Namespace.FullName;
                 }
                 catch (Exception e)
                 {

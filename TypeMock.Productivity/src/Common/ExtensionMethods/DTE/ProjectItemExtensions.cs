@@ -60,8 +60,8 @@ namespace TypeMock.Productivity.Common.ExtensionMethods.DTE {
 				return File.ReadAllText(filePath);
 
 			var document = (TextDocument)projectItem.Document.Object(CLASSNAME_TEXTDOCUMENT);
-			var beginingofFile = document.CreateEditPoint(document.StartPoint);
-			return beginingofFile.GetText(document.EndPoint);
+			var beginningOfFile = document.CreateEditPoint(document.StartPoint);
+			return beginningOfFile.GetText(document.EndPoint);
 		}
 
 	}

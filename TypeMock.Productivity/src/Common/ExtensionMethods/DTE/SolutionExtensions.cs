@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using EnvDTE;
+using EnvDTE80;
 
 namespace TypeMock.Productivity.Common.ExtensionMethods.DTE
 {
     public static class SolutionExtensions
     {
-        /// <summary>
-        /// Kind GUID that marks a solution folder; such entries hold projects instead of being
-        /// projects.
-        /// </summary>
-        internal const string VsProjectItemKindFolder = "{66A26720-8FB5-11D2-AA7E-00C04F688DDE}";
-
-
         public static Project GetActiveProject(this Solution solution)
         {
             return solution.DTE.ActiveDocument.ProjectItem.ContainingProject;
@@ -24,7 +18,7 @@ namespace TypeMock.Productivity.Common.ExtensionMethods.DTE
         {
             foreach (Project project in solution.Projects)
             {
-                if (project.Kind == VsProjectItemKindFolder)
+                if (project.Kind == ProjectKinds.vsProjectKindSolutionFolder)
                 {
                     foreach (Project internalProject in GetAllProjectsFromFolder(project))
                     {
@@ -49,7 +43,7 @@ namespace TypeMock.Productivity.Common.ExtensionMethods.DTE
                 if (projectItem.Object is Project)
                 {
                     var project = projectItem.Object as Project;
-                    if (project.Kind == VsProjectItemKindFolder)
+                    if (project.Kind == ProjectKinds.vsProjectKindSolutionFolder)
                     {
                         foreach (Project internalProject in GetAllProjectsFromFolder(project))
                         {

@@ -1,7 +1,7 @@
 using VSLangProj;
 
 namespace TypeMock.Productivity.Common.ExtensionMethods.DTE {
-	public static class ReferenceExtesnsions {
+	public static class ReferenceExtensions {
 		/// <summary>
 		/// A reference counts as valid only when it has a non-empty name.
 		/// </summary>
