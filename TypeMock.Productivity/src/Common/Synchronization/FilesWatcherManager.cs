@@ -70,9 +70,7 @@ namespace TypeMock.Productivity.Common.Synchronization
 		{
 			string assemblyDirectory = Path.GetDirectoryName(assemblyPath);
 			string assemblyFileName = Path.GetFileName(assemblyPath);
-			FileSystemWatcher watcher
-				= CreateFileSystemWatcher(assemblyDirectory, assemblyFileName);
-			return watcher;
+			return CreateFileSystemWatcher(assemblyDirectory, assemblyFileName);
 		}
 
 		internal static FileSystemWatcher CreateFileSystemWatcher(

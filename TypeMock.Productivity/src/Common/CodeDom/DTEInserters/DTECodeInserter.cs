@@ -36,7 +36,6 @@ namespace TypeMock.Productivity.Common.CodeDom.DTEInserters
 
         protected VirtualPoint GetCursorPoint()
         {
-            var selectedText = applicationObject.ActiveDocument.Selection;
             return TextSelection.ActivePoint;
         }
 

@@ -11,11 +11,7 @@ namespace TypeMock.Productivity.Common.CodeDom.DTEWrappers
             return new AttributeWrapper(attribute);
         }
 
-        /// <summary>
-        /// Fully qualified because the Intellifake CodeDom namespace in scope also declares an
-        /// IMethod.
-        /// </summary>
-        public static TypeMock.Productivity.Common.Interfaces.CodeDom.IMethod CreateMethod(CodeFunction2 method)
+        public static IMethod CreateMethod(CodeFunction2 method)
         {
             return new MethodWrapper(method);
         }

@@ -19,14 +19,13 @@ namespace TypeMock.Productivity.Common.ExtensionMethods.DTE {
 
       public static TextDocument GetTextDocument(this Document activeDocument) {
          // Null for documents that are not text documents, which makes GetContent throw.
-         var textDocument = activeDocument.Object(CLASSNAME_TEXT_DOCUMENT) as TextDocument;
-         return textDocument;
+         return activeDocument.Object(CLASSNAME_TEXT_DOCUMENT) as TextDocument;
       }
 
       public static string GetContent(this TextDocument textDocument) {
          // Reads from start to end point, i.e. the whole buffer.
-         EditPoint deletePoint = textDocument.CreateEditPoint(textDocument.StartPoint);
-         return deletePoint.GetText(textDocument.EndPoint);
+         EditPoint startPoint = textDocument.CreateEditPoint(textDocument.StartPoint);
+         return startPoint.GetText(textDocument.EndPoint);
       }
    }
 }

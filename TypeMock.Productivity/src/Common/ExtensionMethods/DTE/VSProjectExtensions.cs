@@ -11,8 +11,7 @@ namespace TypeMock.Productivity.Common.ExtensionMethods.DTE
 		/// </summary>
 		public static bool ContainsReference(this VSProject2 vsproj, string fileName)
 		{
-			string assemblyName = fileName;
-			assemblyName = Path.GetFileNameWithoutExtension(assemblyName);
+			string assemblyName = Path.GetFileNameWithoutExtension(fileName);
 			foreach (VSLangProj.Reference item in vsproj.References)
 			{
 				if (item.Name == assemblyName)
