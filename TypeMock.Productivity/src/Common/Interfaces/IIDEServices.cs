@@ -22,9 +22,6 @@ namespace TypeMock.Productivity.Common.Interfaces
         void AddReference(IAssemblyReference assemblyReference);
         int GetScreenHeight();
         Font GetTextEditorFont();
-        /// <summary>
-        /// The name is spelled this way in the contract, so implementers must match it exactly.
-        /// </summary>
-        void ExcuteCommand(string commandName, string commandArguments);
+        void ExecuteCommand(string commandName, string commandArguments);
     }
 }

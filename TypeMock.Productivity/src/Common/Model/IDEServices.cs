@@ -116,7 +116,7 @@ namespace TypeMock.Productivity.Common.Model {
          return new Font(fontFamily, fontSize);
       }
 
-      public void ExcuteCommand(string commandName, string commandArgs) {
+      public void ExecuteCommand(string commandName, string commandArgs) {
          applicationObject.ExecuteCommand(commandName, commandArgs);
       }
    }

@@ -18,7 +18,7 @@ using IParser = ICSharpCode.NRefactory.IParser;
 namespace TypeMock.Productivity.Common.Model
 {
     /// <summary>
-    /// Parses source code in order to retrieve code infomation from it.
+    /// Parses source code in order to retrieve code information from it.
     /// </summary>
     public class SharpDevelopParserWrapper : Interfaces.IParser
     {
@@ -47,9 +47,8 @@ namespace TypeMock.Productivity.Common.Model
 
             if(expression != null)
             {
-                IInvocationExpression expressionWrapper = CreateCallExpressionWrapper(methodBody, caretLocationRelativeToMethodBody,
+                return CreateCallExpressionWrapper(methodBody, caretLocationRelativeToMethodBody,
                     expression, distanceOfMethodBodyFromBeginningOfFile, codeFile);
-                return expressionWrapper;
             }
 
             return new NullExpression();
@@ -102,8 +101,7 @@ namespace TypeMock.Productivity.Common.Model
             }
             // The caret may sit past the parsed end while typing, so the extracted text reaches at
             // least to it.
-            CodeLocation invocationExpressionEndLocationRelativeToBody = CodeLocation.Max(invocationExpressionEnd, caretLocationRelativeToBody);
-            return invocationExpressionEndLocationRelativeToBody;
+            return CodeLocation.Max(invocationExpressionEnd, caretLocationRelativeToBody);
         }
 
         /// <summary>
@@ -113,15 +111,15 @@ namespace TypeMock.Productivity.Common.Model
         /// </summary>
         private static CodeLocation GetCaretLocationRelativeToExpression(INode invocationExpression, CodeLocation caretLocationRelativeToMethodBody)
         {
-            var distanceOfInvocationExpressionDeclarationFromMethodBodyDelcaration = 1 - invocationExpression.StartLocation.Line;
+            var lineDistance = 1 - invocationExpression.StartLocation.Line;
 
             int columnDistance = 0;
-            bool isNotFirstExpressionInLine = caretLocationRelativeToMethodBody.Line == invocationExpression.StartLocation.Line;
-            if(isNotFirstExpressionInLine)
+            bool isCaretOnExpressionStartLine = caretLocationRelativeToMethodBody.Line == invocationExpression.StartLocation.Line;
+            if(isCaretOnExpressionStartLine)
             {
                 columnDistance = 1 - invocationExpression.StartLocation.Column;
             }
-            var distanceFromInvocationExpression = new LocationDistance(distanceOfInvocationExpressionDeclarationFromMethodBodyDelcaration, columnDistance);
+            var distanceFromInvocationExpression = new LocationDistance(lineDistance, columnDistance);
 
             var locationCalculator = new LocationDistanceCalculator(caretLocationRelativeToMethodBody);
             return locationCalculator.AddDistance(distanceFromInvocationExpression);

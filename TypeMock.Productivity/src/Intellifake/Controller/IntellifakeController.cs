@@ -102,7 +102,7 @@ namespace TypeMock.Productivity.Intellifake.Controller {
 					try {
 						// Triggers the editor's parameter info popup alongside the tooltip;
 						// failures are logged and ignored.
-						ideService.ExcuteCommand(command, arguments);
+						ideService.ExecuteCommand(command, arguments);
 					} catch (Exception e) {
 						TMTrace.WriteLine("Exception caught when executing intellisense command {0}", e);
 					}

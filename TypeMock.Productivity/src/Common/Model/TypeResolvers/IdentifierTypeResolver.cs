@@ -49,12 +49,12 @@ namespace TypeMock.Productivity.Common.Model.TypeResolvers {
 			// The resolver needs a position in the whole file, not in the parsed expression
 			// snippet.
 			var location = GetArgumentLocation(invocationExpression, argumentExpression);
-			var expression = new ExpressionResult {
+			var expressionResult = new ExpressionResult {
 				Region = new DomRegion(location.Line, location.Column),
 				Context = ExpressionContext.Default,
 				Expression = argumentText
 			};
-			return resolver.Resolve(expression, parseInfo, codeFile.Code);
+			return resolver.Resolve(expressionResult, parseInfo, codeFile.Code);
 		}
 
 		private IExtendedType FindLocalVariableType(CodeFile codeFile, string variableName,

@@ -19,11 +19,11 @@ namespace TypeMock.Productivity.Common.Model.Visitors
         
         public override object VisitUsingStatement(UsingStatement usingStatement, object data)
         {
-            var veisitor = new UsingStatementParseVisitor();
+            var parseVisitor = new UsingStatementParseVisitor();
             // The nested visitor parses the statement's target, not its body, and its Result is
             // appended even when it is null.
-            usingStatement.ResourceAcquisition.AcceptVisitor(veisitor, data);
-            usingNamespaces.Add(veisitor.Result);
+            usingStatement.ResourceAcquisition.AcceptVisitor(parseVisitor, data);
+            usingNamespaces.Add(parseVisitor.Result);
             // Calling base keeps the walk going into child nodes, so nested using statements are
             // also collected.
             return base.VisitUsingStatement(usingStatement, data);
