@@ -14,13 +14,12 @@ namespace TypeMock.Productivity.Common.Interfaces
         IExpression GetExpressionForLocation(string methodBody, CodeLocation caretLocationRelativeToMethodBody, CodeLocation caretLocationInFile, CodeFile codeFile);
 
         /// <summary>
-        /// Returns the namespaces that are defined in this compilation unit.
+        /// Returns the namespaces named by the code's using statements.
         /// Will search until the first namespace declaration.
         /// </summary>
         IEnumerable<string> GetUsingStatements(string code);
         /// <summary>
-        /// Resolves the name against the project content, so declarations in the surrounding scope
-        /// count as well.
+        /// True when no declaration of the name is found in the method at that location.
         /// </summary>
         bool IsVariableFree(string variableName, string code, CodeLocation location, IProjectContent projectContent);
     }

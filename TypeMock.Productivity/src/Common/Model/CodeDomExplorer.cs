@@ -102,8 +102,7 @@ namespace TypeMock.Productivity.Common.Model
 
         private ResolveResult GetResolveResult(ParseInformation parseInformation, string code, ExpressionResult expression)
         {
-            ResolveResult resolveResult = this.resolver.Resolve(expression, parseInformation, code);
-            return resolveResult;
+            return this.resolver.Resolve(expression, parseInformation, code);
         }
 
         private static ExpressionResult FindExpression(ParseInformation parseInformation, IInvocationExpression invocationExpression, string code)
@@ -112,15 +111,13 @@ namespace TypeMock.Productivity.Common.Model
 
             int pos = invocationExpression.BeginningOfArgumentList.CalculateAbsoluteOffset(code);
 
-            ExpressionResult res = expressionFinder.FindExpression(code, pos);
-            return res;
+            return expressionFinder.FindExpression(code, pos);
         }
 
         private ParseInformation GetParseInformation(CodeFile codeFile)
         {
             ICompilationUnit cu = projectSynchronizer.CompilationUnitMap.GetCompilationUnitForFile(codeFile.Path);
-            var parseInformation = new ParseInformation(cu);
-            return parseInformation;
+            return new ParseInformation(cu);
         }
 
         public static VariableDeclaration GetVariableDeclarationInMethod(string variableName, NRefactoryResolver resolver, string code)
@@ -133,9 +130,9 @@ namespace TypeMock.Productivity.Common.Model
                 return null;
             }
 
-            var findVarExpressionVisitor = new FindVariableVisitor(variableName);
-            node.AcceptVisitor(findVarExpressionVisitor, null);
-            return findVarExpressionVisitor.FoundVariable;
+            var findVariableVisitor = new FindVariableVisitor(variableName);
+            node.AcceptVisitor(findVariableVisitor, null);
+            return findVariableVisitor.FoundVariable;
         }
     }
 }

@@ -12,8 +12,6 @@ namespace TypeMock.Productivity.Common.Model
 
         public int Column { get; set; }
 
-		private readonly int newLineSeparatorLength = global::System.Environment.NewLine.Length;
-
         public CodeLocation()
         {
             Line = 1;
@@ -33,7 +31,7 @@ namespace TypeMock.Productivity.Common.Model
         }
 
         /// <summary>
-        /// Counting from begining 
+        /// Counting from beginning 
         /// </summary>
         public int CalculateAbsoluteOffset(string code)
         {
@@ -49,7 +47,7 @@ namespace TypeMock.Productivity.Common.Model
             return offset;
         }
 
-        #region Default Implmentation
+        #region Default Implementation
         public override bool Equals(object obj)
         {
             if (ReferenceEquals(null, obj)) return false;

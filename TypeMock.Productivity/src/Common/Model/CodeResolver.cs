@@ -67,7 +67,7 @@ namespace TypeMock.Productivity.Common.Model
                    select new { overload, parameterType = overload.Parameters[currentArgumentIndex].Type })
                         .Where(e => !(e.parameterType is UnknownType) && e.parameterType.AreTypeArgumentsResolved)
                     .Select(e => e.parameterType)
-                    .Distinct().Cast<IType>(); ;
+                    .Distinct();
         }
 
         private IEnumerable<IMethodReference> FilterOverloadsBySuppliedArguments(

@@ -26,7 +26,7 @@ namespace TypeMock.Productivity.Common.Model
             // result is empty, not the default constructor.
             if (constructors.Any())
             {
-                results = constructors.Where(method => method.IsAccessible(typeResolveResult.CallingClass, false)).Select(method => new MethodReference(method)).Cast<IMethodReference>();
+                results = constructors.Where(method => method.IsAccessible(typeResolveResult.CallingClass, false)).Select(method => new MethodReference(method));
             }
             else
             {

@@ -11,7 +11,7 @@ namespace TypeMock.Productivity.Common.Interfaces.CodeDom
     {
         IEnumerable<IAttribute> Attributes { get; }
         /// <summary>
-        /// Returns the content of the method (doesn't include the surrounding dclaration line nor the closing bracket)
+        /// Returns the content of the method (doesn't include the surrounding declaration line nor the closing bracket)
         /// </summary>
         string Body { get; }
         /// <summary>

@@ -21,8 +21,6 @@ namespace TypeMock.Productivity.Common.Model.TypeResolvers
             // usings and nesting at that point apply.
             SearchTypeResult searchTypeResult = resolver.SearchType(typeReference.Type, typeReference.GenericTypes.Count, typeReference.StartLocation);
 
-            int numberOfGenericTypes = typeReference.GenericTypes.Count;
-
             // When the search finds nothing this result may be null, and the wrapper then carries
             // no type.
             IReturnType returnType = searchTypeResult.Result;
