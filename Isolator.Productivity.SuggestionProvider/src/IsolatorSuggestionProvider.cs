@@ -63,7 +63,7 @@ namespace Isolator.Productivity.SuggestionProvider
 
         private static void GetIsolatorReferenceList(Suggestion suggestion)
         {
-            string installDir = TypemockRegistryAdapter.GetInstalldir();
+            string installDir = TypemockRegistryAdapter.GetInstallDir();
 
             suggestion.AssemblyReferences.AddReference(System.IO.Path.Combine(installDir,ISOLATOR_DLL), true);
             suggestion.AssemblyReferences.AddReference(System.IO.Path.Combine(installDir, ISOLATOR_AAA_DLL), true);

@@ -12,7 +12,7 @@ namespace Isolator.Productivity.SuggestionProvider
         /// Throws if neither registry key exists or the installDir value is absent, since the key
         /// and value are used without a null check.
         /// </summary>
-        public static string GetInstalldir()
+        public static string GetInstallDir()
         {
             using (RegistryKey key = GetTypemockKey(false))
                 return key.GetValue(ISOLATOR_INSTALLDIR_REGKEY).ToString();

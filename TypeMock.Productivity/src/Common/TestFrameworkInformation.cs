@@ -77,7 +77,7 @@ namespace TypeMock.Productivity.Common
   public static class TestFrameworkInformation
   {
     /// <summary>
-    /// Lazily flattens all frameworks' names, e.g. 2 + 3 + 1 gives six attribute names, MSTest's
+    /// Lazily flattens all frameworks' names, e.g. 1 + 3 + 2 gives six attribute names, MSTest's
     /// first.
     /// </summary>
     public static IEnumerable<string> SupportedTestAttributeNames

@@ -14,11 +14,10 @@ namespace TypeMock.Productivity.Common
 		{
       // Tries the 32-bit view under Wow6432Node first, then the native path; returns null if
       // neither key exists.
-      RegistryKey key = Registry.LocalMachine.OpenSubKey(ISOLATOR_REGKEY_X64, writable) ?? Registry.LocalMachine.OpenSubKey(ISOLATOR_REGKEY_X86, writable);
-      return key;
+      return Registry.LocalMachine.OpenSubKey(ISOLATOR_REGKEY_X64, writable) ?? Registry.LocalMachine.OpenSubKey(ISOLATOR_REGKEY_X86, writable);
 		}
 
-        public static string GetInstalldir()
+        public static string GetInstallDir()
         {
             using (RegistryKey key = GetTypemockKey(false))
                 return key.GetValue(ISOLATOR_INSTALLDIR_REGKEY).ToString();

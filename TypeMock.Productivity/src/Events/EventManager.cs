@@ -51,13 +51,13 @@ namespace TypeMock.Productivity.Events
 
     void OnCaretChanged(object sender, CaretChangedEventArgs args)
     {
-      HandleKeyPress(args);
+      HandleCaretChange(args);
     }
 
     /// <summary>
     /// Uses the location carried by the event rather than rereading the caret.
     /// </summary>
-    void HandleKeyPress(CaretChangedEventArgs args)
+    void HandleCaretChange(CaretChangedEventArgs args)
     {
       ICodeState codeState = codeStateFactory.CreateForSpecificLocation(args.Location);
       intellifakeController.OnShowSuggestionOpportunity(codeState);

@@ -35,8 +35,8 @@ namespace TypeMock.Productivity.Intellifake.Controller
     {
       GenerateAttributes(suggestion, state);
       GenerateUsingStatements(suggestion, state);
-      GenerateCodeAtMethodBegining(suggestion);
-      GenerateCodeAtCaretPostion(suggestion);
+      GenerateCodeAtMethodBeginning(suggestion);
+      GenerateCodeAtCaretPosition(suggestion);
       AddAssemblyReferences(suggestion);
     }
 
@@ -48,7 +48,7 @@ namespace TypeMock.Productivity.Intellifake.Controller
       }
     }
 
-    void GenerateCodeAtCaretPostion(ISuggestionInfo suggestion)
+    void GenerateCodeAtCaretPosition(ISuggestionInfo suggestion)
     {
       ICodeInserter cursorInserter = codeGenerator[InsertLocation.CursorLocation];
       cursorInserter.FormattedInsert(suggestion.VariableName);
@@ -58,12 +58,12 @@ namespace TypeMock.Productivity.Intellifake.Controller
     /// Each insert at the method start lands above the previous one, so iterating in reverse keeps
     /// the statements in their suggested order.
     /// </summary>
-    void GenerateCodeAtMethodBegining(ISuggestionInfo suggestion)
+    void GenerateCodeAtMethodBeginning(ISuggestionInfo suggestion)
     {
       ICodeInserter methodInserter = codeGenerator[InsertLocation.MethodStart];
-      foreach(IArrangeStatement action in suggestion.ArrangeStatements.Reverse())
+      foreach(IArrangeStatement statement in suggestion.ArrangeStatements.Reverse())
       {
-        methodInserter.FormattedInsert(action.ToString());
+        methodInserter.FormattedInsert(statement.ToString());
       }
     }
 

@@ -24,7 +24,7 @@ namespace TypeMock.Productivity.Intellifake.Controller
             var catalog = new AggregateCatalog();
             var asmCat = new AssemblyCatalog(Assembly.GetExecutingAssembly());
             catalog.Catalogs.Add(asmCat);
-            var installDir = TypemockRegistryAdapter.GetInstalldir();
+            var installDir = TypemockRegistryAdapter.GetInstallDir();
             var path = Path.Combine(installDir, EXTENSIBILITY_SEARCH_FOLDER);
             // A missing folder is only traced; providers from this assembly still load.
             if(Directory.Exists(path))

@@ -56,8 +56,8 @@ namespace TypeMock.Productivity.Intellifake.Controller {
 		private void OnToolTipClicked(object sender, EventArgs args) {
 			// The caret state is read again because the code may have changed since the tooltip
 			// appeared.
-			var currentlyInEditedCode = ideService.GetCodeStateForCaretLocation();
-			ShowSuggestions(currentlyInEditedCode);
+			var codeState = ideService.GetCodeStateForCaretLocation();
+			ShowSuggestions(codeState);
 		}
 
 		internal void OnSuggestionSelected(object sender, SuggestionSelectedEventArgs args) {
@@ -67,8 +67,8 @@ namespace TypeMock.Productivity.Intellifake.Controller {
 
 		private void GenerateSuggestionCode(SuggestionSelectedEventArgs args) {
 			try {
-				var currentlyInEditedCode = ideService.GetCodeStateForCaretLocation();
-				codeInsertionManager.GenerateSuggestionCode(args.SelectedSuggsetion, currentlyInEditedCode);
+				var codeState = ideService.GetCodeStateForCaretLocation();
+				codeInsertionManager.GenerateSuggestionCode(args.SelectedSuggestion, codeState);
 			} catch (Exception e) {
 				TMTrace.WriteLine(e.ToString());
 			}
@@ -159,8 +159,7 @@ namespace TypeMock.Productivity.Intellifake.Controller {
 					OnSuggestionSelected(this, new SuggestionSelectedEventArgs(suggestions.First()));
 					return;
 				}
-				ScreenLocation suggestionWindowLocation = null;
-				suggestionWindowLocation = CalculateSuggestionWindowLocation(codeState);
+				ScreenLocation suggestionWindowLocation = CalculateSuggestionWindowLocation(codeState);
 
 				suggestionDisplay.ShowSuggestions(suggestionWindowLocation, suggestions);
 			} catch (Exception e) {

@@ -11,7 +11,7 @@ namespace TypeMock.Productivity.Intellifake.Interfaces
         void ShowSuggestions(ICodeState codeState);
         void EscapeWasCalled();
         /// <summary>
-        /// Moves open views when the editor location changes.
+        /// Repositions or hides open views when the editor location changes.
         /// </summary>
         void RepositionViews(ICodeState codeState);
     }

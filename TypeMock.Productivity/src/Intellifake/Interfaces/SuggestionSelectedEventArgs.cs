@@ -6,11 +6,11 @@ namespace TypeMock.Productivity.Intellifake.Interfaces {
 	/// Carries the suggestion the user picked from the list.
 	/// </summary>
 	public class SuggestionSelectedEventArgs : EventArgs {
-		public SuggestionSelectedEventArgs(ISuggestionInfo selectedSuggsetion) {
-			SelectedSuggsetion = selectedSuggsetion;
+		public SuggestionSelectedEventArgs(ISuggestionInfo selectedSuggestion) {
+			SelectedSuggestion = selectedSuggestion;
 		}
 
-		public ISuggestionInfo SelectedSuggsetion {
+		public ISuggestionInfo SelectedSuggestion {
 			get; private set;
 		}
 	}

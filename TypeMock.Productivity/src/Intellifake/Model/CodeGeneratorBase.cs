@@ -3,14 +3,14 @@ using TypeMock.Productivity.Common.Interfaces;
 
 namespace TypeMock.Productivity.Intellifake.Model {
    /// <summary>
-   /// Subclasses fill insertStarategies; the indexer throws KeyNotFoundException for a location
+   /// Subclasses fill insertStrategies; the indexer throws KeyNotFoundException for a location
    /// with no registered inserter.
    /// </summary>
    public abstract class CodeGeneratorBase {
-      protected readonly Dictionary<InsertLocation, ICodeInserter> insertStarategies = new Dictionary<InsertLocation, ICodeInserter>();
+      protected readonly Dictionary<InsertLocation, ICodeInserter> insertStrategies = new Dictionary<InsertLocation, ICodeInserter>();
 
       public ICodeInserter this[InsertLocation insertLocation] {
-         get { return insertStarategies[insertLocation]; }
+         get { return insertStrategies[insertLocation]; }
       }
    }
 }

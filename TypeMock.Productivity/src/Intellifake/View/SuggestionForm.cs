@@ -39,7 +39,7 @@ namespace TypeMock.Productivity.Intellifake.View
         {
             this.suggestions = suggestions.ToList();
             suggestionList.Items.Clear();
-            suggestionList.Items.AddRange(this.suggestions.Select(s => (object)s.SuggestionTitle).ToArray());
+            suggestionList.Items.AddRange(this.suggestions.Select(s => s.SuggestionTitle).ToArray());
             suggestionList.SelectedIndex = 0;
             // Like the tooltip, the list becomes a child of the focused editor window, whose
             // coordinates the location is in.

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using TypeMock.Productivity.Common;
 using TypeMock.Productivity.Common.Model;
@@ -59,7 +58,7 @@ namespace TypeMock.Productivity.Intellifake.View
         {
             base.OnPaint(e);
             // Child controls are repainted with the form so the labels stay drawn.
-            foreach (Control control in Controls.OfType<Control>())
+            foreach (Control control in Controls)
             {
                 control.Refresh();
             }
@@ -94,10 +93,10 @@ namespace TypeMock.Productivity.Intellifake.View
 
         private void OnTooltipClicked(object sender, MouseEventArgs e)
         {
-            UserClickOnTooltTip(e);
+            UserClickOnToolTip(e);
         }
 
-        private void UserClickOnTooltTip(MouseEventArgs mouseEventArgs)
+        private void UserClickOnToolTip(MouseEventArgs mouseEventArgs)
         {
             // Focus returns to the editor before subscribers run, so any form they open gets the
             // editor as parent.
@@ -125,19 +124,18 @@ namespace TypeMock.Productivity.Intellifake.View
         private void label_ShortcutPrefix_Click(object sender, EventArgs e)
         {
             // This can pass null if Click was not raised with MouseEventArgs.
-            UserClickOnTooltTip(e as MouseEventArgs);
+            UserClickOnToolTip(e as MouseEventArgs);
         }
 
         private void label_ShortcutKey_Click(object sender, EventArgs e)
         {
-            UserClickOnTooltTip(e as MouseEventArgs);
+            UserClickOnToolTip(e as MouseEventArgs);
         }
 
         private void label_ShortcutKey_SizeChanged(object sender, EventArgs e)
         {
-            int locationX = label_ShortcutKey.Location.X;
             // Right-aligns the key inside textPanel: width 176, label 33 gives X 143.
-            locationX = textPanel.Width - label_ShortcutKey.Width; ;
+            int locationX = textPanel.Width - label_ShortcutKey.Width;
             label_ShortcutKey.Location = new Point(locationX, label_ShortcutKey.Location.Y);
         }
 

@@ -13,10 +13,10 @@ namespace TypeMock.Productivity.Common.CodeDom.DTEInserters
         {
             // Dictionary Add throws on a duplicate key, so each location can be registered only
             // once.
-            insertStarategies.Add(InsertLocation.Attribute, new AttributeInserter(applicationObject));
-            insertStarategies.Add(InsertLocation.MethodStart, new MethodStartInserter(applicationObject));
-            insertStarategies.Add(InsertLocation.CursorLocation, new CursorLocationInserter(applicationObject));
-            insertStarategies.Add(InsertLocation.FileStart, new FileStartInserter(applicationObject));
+            insertStrategies.Add(InsertLocation.Attribute, new AttributeInserter(applicationObject));
+            insertStrategies.Add(InsertLocation.MethodStart, new MethodStartInserter(applicationObject));
+            insertStrategies.Add(InsertLocation.CursorLocation, new CursorLocationInserter(applicationObject));
+            insertStrategies.Add(InsertLocation.FileStart, new FileStartInserter(applicationObject));
         }
     }
 }
