@@ -66,10 +66,10 @@ namespace TypeMock.Productivity
             IDEServices ideServices =
                IDEServices.GetInstance(this.applicationObject);
             this.toolTipForm = new ToolTipForm();
-            var anchorMethodController =
-               new IntellifakeController(this.toolTipForm, new SuggestionForm(), "ShowSuggestions", ideServices,
+            var intellifakeController =
+               new IntellifakeController(this.toolTipForm, new SuggestionForm(), ShowSuggestionsCommand.SHOW_SUGGESTION_COMMAND_NAME, ideServices,
                   new DTECodeGenerator(this.applicationObject));
-            var showSuggestionsCommand = new ShowSuggestionsCommand(anchorMethodController.ShowSuggestions, this.applicationObject,
+            var showSuggestionsCommand = new ShowSuggestionsCommand(intellifakeController.ShowSuggestions, this.applicationObject,
                this.addInInstance);
 
             AddInFacade.AddNonUICommand(showSuggestionsCommand);
@@ -80,7 +80,7 @@ namespace TypeMock.Productivity
 
             CodeStateFactory codeStateFactory = new CodeStateFactory(this.applicationObject);
 
-            this.eventManager = new EventManager(this.applicationObject, anchorMethodController, codeStateFactory);
+            this.eventManager = new EventManager(this.applicationObject, intellifakeController, codeStateFactory);
         }
 
         private void InitializeProductivityTrace()
@@ -90,8 +90,7 @@ namespace TypeMock.Productivity
 
         private void InitializeFileTracer()
         {
-            var tracer = new FileTracer();
-            TMTrace.Initialize(tracer);
+            TMTrace.Initialize(new FileTracer());
         }
 
         /// <summary>
@@ -100,11 +99,11 @@ namespace TypeMock.Productivity
         /// </summary>
         private void InitializeDebugTracer()
         {
-            var windows2 = applicationObject.ToolWindows.OutputWindow;
+            var outputWindow = applicationObject.ToolWindows.OutputWindow;
             OutputWindowTracer tracer = new OutputWindowTracer();
             TMTrace.Initialize(tracer);
 
-            foreach (OutputWindowPane outputWindowPane in windows2.OutputWindowPanes)
+            foreach (OutputWindowPane outputWindowPane in outputWindow.OutputWindowPanes)
             {
                 if (outputWindowPane.Name == OutputWindowTracer.PANE_NAME)
                 {
@@ -113,14 +112,13 @@ namespace TypeMock.Productivity
                 }
             }
 
-            OutputWindowPane tmp = windows2.OutputWindowPanes.Add(OutputWindowTracer.PANE_NAME);
-            tracer.SetPane(tmp);
+            tracer.SetPane(outputWindow.OutputWindowPanes.Add(OutputWindowTracer.PANE_NAME));
         }
 
         public void QueryStatus(string commandName, vsCommandStatusTextWanted neededText, ref vsCommandStatus status, ref object commandText)
         {
             // Every command is reported as supported and enabled regardless of name.
-            status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
+            status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
         }
 
         public void Exec(string commandName, vsCommandExecOption executeOption, ref object varIn, ref object varOut, ref bool handled)
