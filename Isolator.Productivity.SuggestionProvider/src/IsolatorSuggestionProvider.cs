@@ -49,7 +49,7 @@ namespace Isolator.Productivity.SuggestionProvider
             }
 
             // Reads the install directory from the registry each time a suggestion is built.
-            GetIsolatorReferenceList(suggestion);
+            AddIsolatorReferences(suggestion);
             suggestion.UsingStatements.AddNamespace(ISOLATOR_AAA_USING);
 
             return suggestion;
@@ -61,7 +61,7 @@ namespace Isolator.Productivity.SuggestionProvider
             return new Suggestion(title, type);
         }
 
-        private static void GetIsolatorReferenceList(Suggestion suggestion)
+        private static void AddIsolatorReferences(Suggestion suggestion)
         {
             string installDir = TypemockRegistryAdapter.GetInstallDir();
 

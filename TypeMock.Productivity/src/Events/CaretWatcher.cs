@@ -50,11 +50,11 @@ namespace TypeMock.Productivity.Events
 
 		static bool IsEditorWindow(IntPtr hWnd)
 		{
-			StringBuilder s = new StringBuilder(256);
-			IntPtr l = UnmanagedWrapper.GetClassName(hWnd, s, s.Capacity);
+			StringBuilder className = new StringBuilder(256);
+			IntPtr classNameLength = UnmanagedWrapper.GetClassName(hWnd, className, className.Capacity);
 			// A zero result from GetClassName means the lookup failed, so the buffer is not
 			// compared.
-			return l != IntPtr.Zero && s.ToString() == "VsTextEditPane";
+			return classNameLength != IntPtr.Zero && className.ToString() == "VsTextEditPane";
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ namespace TypeMock.Productivity.Logging
     /// </summary>
     public class FileTracer : ITracer
     {
-        private const string L_OG_FILE_NAME = "\\Typhoon-{0}.log";
+        private const string LOG_FILE_NAME = "\\Typhoon-{0}.log";
         private const string DATE_OUTPUT_FORMAT = "dd-MM-yy-HH-mm-ss";
         private string logFileName;
         private bool logEnabled;
@@ -25,7 +25,7 @@ namespace TypeMock.Productivity.Logging
                 {
                     // Format puts a leading backslash before the file name, so the configured log
                     // setting is treated as a directory.
-                    this.logFileName += String.Format(L_OG_FILE_NAME, DateTime.Now.ToString(DATE_OUTPUT_FORMAT));
+                    this.logFileName += String.Format(LOG_FILE_NAME, DateTime.Now.ToString(DATE_OUTPUT_FORMAT));
                     this.logEnabled = core.VisualStudioWithLog;
                 }
             }

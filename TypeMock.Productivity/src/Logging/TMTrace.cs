@@ -62,15 +62,15 @@ namespace TypeMock.Productivity.Logging
         {
             if (traceWriter == null) return;
 
-            string emptyIfNoImmediateWatch = String.Empty;
+            string elapsedPrefix = String.Empty;
             if (watches.Count > 0) // this indicates if this is the immediate watch
             {
-                emptyIfNoImmediateWatch = watches.Peek().Elapsed + ": ";
+                elapsedPrefix = watches.Peek().Elapsed + ": ";
 
             }
-            string preText = String.Empty.PadRight(watches.Count * 2);
+            string indentation = String.Empty.PadRight(watches.Count * 2);
 
-            traceWriter.WriteLine("{0}", emptyIfNoImmediateWatch + String.Format(preText + text, formatArgs));
+            traceWriter.WriteLine("{0}", elapsedPrefix + String.Format(indentation + text, formatArgs));
         }
 
         public static void WriteAndStartTimer(string text, params object[] formatArgs)
@@ -87,8 +87,8 @@ namespace TypeMock.Productivity.Logging
         {
             if (traceWriter == null) return;
             WriteLine(text, formatArgs);
-            Stopwatch newWatch = watches.Pop();
-            newWatch.Stop();
+            Stopwatch watch = watches.Pop();
+            watch.Stop();
         }
 
         public static IDisposable LogTransactionTimes(string text, params object[] formatArgs)

@@ -25,7 +25,7 @@ namespace Typemock.Productivity.Contracts.Intellitest
             assemblyReferences = new AssemblyReferences();
             arrangeStatements = new ArrangeStatements();
             // Collections must exist before this call because it writes into UsingStatements.
-            AddTypeRequiredNamesapces(type);
+            AddTypeRequiredNamespaces(type);
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Typemock.Productivity.Contracts.Intellitest
             get { return arrangeStatements; }
         }
 
-        private void AddTypeRequiredNamesapces(IType type)
+        private void AddTypeRequiredNamespaces(IType type)
         {
             // A null type is allowed and simply adds no namespaces.
             if (type == null)
