@@ -33,7 +33,7 @@ namespace TypeMock.Productivity.Common.Model {
       }
 
       /// <summary>
-      /// Hash mixes both offsets, e.g. lines 2 and columns 3 give 3*397 ^ 2 = 1189; unchecked lets large offsets
+      /// Hash mixes both offsets, e.g. (2, 3) gives 3*397 ^ 2 = 1189; unchecked lets large offsets
       /// wrap instead of throwing.
       /// </summary>
       public override int GetHashCode() {
